@@ -3,6 +3,11 @@ using System.Threading;
 using System.ComponentModel.Design;
 
 namespace FilterSpace{
+    public unsafe struct filtersettings
+    {
+        public int iterations;       // 0 = skeleton, 1..40 = at most that many thinning passes
+    }
+
     public unsafe class nCoreProcessor : IDisposable
     {
         public nCoreProcessor ()
