@@ -25,6 +25,37 @@ using System.IO;
         sw.Write("</"+node.name+">\n");
     }
 
+    // reading from a stream, the twin of write_xmltree_into_file:
+    // returns the root node, or null when the stream holds no tag
+    public static unsafe xml_node read_xmltree_from_file(StreamReader sr)
+    {
+        xml_node root = null, current = null;
+        string tag = "", name = "", attributes = "", text = "";
+
+        read_value(sr, &text);
+        while (sr.Peek() >= 0)
+        {
+            // read_value has consumed the '<', the tag runs up to the next '>'
+            tag = "<";
+            do tag += (char)sr.Read(); while (sr.Peek() >= 0 && tag[tag.Length - 1] != '>');
+            bool declaration = tag[1] == '?';
+            attributes = "";
+            int kind = interpret_tag(&tag, &name, &attributes);
+            read_value(sr, &text);
+
+            if (declaration) continue;
+            if (kind == 2)
+            {
+                if (current != null) current = current.parent;
+                continue;
+            }
+            xml_node node = new xml_node(current, name, attributes, kind == 1 ? text : "");
+            if (current == null) root = node; else current.children.Add(node);
+            if (kind == 1) current = node;
+        }
+        return root;
+    }
+
     // the parser itself:
     private static  unsafe int interpret_tag(string* xml_tag, string* name, string* attributes)
     {

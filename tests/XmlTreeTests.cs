@@ -81,4 +81,41 @@ public unsafe class XmlTreeTests
         mid.XmlSetChildValueByName("Leaf", "1", false);
         Assert.Equal("<Root>r\n\t<Mid>\n\t\t<Leaf>1</Leaf>\n\t</Mid>\n</Root>\n", Write(root));
     }
+
+    static xml_node Read(string text)
+    {
+        using (StreamReader sr = new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text))))
+            return xml_parser.read_xmltree_from_file(sr);
+    }
+
+    [Fact]
+    public void WrittenTreeReadsBackTheSame()
+    {
+        xml_node root = new xml_node(null, "Settings", "version=\"2\"", "");
+        ImageFilterBase.CreateImageSetting(root, "Input", 640, 480, 640, 0, 0, 1, 1, null);
+        xml_node pin = root.children[0];
+        pin.children.Add(new xml_node(pin, "Note", "lang=\"hu\" kind=\"text\"", "Skeleton létrehozása"));
+        pin.XmlAddTag("Empty");
+
+        string written = Write(root);
+        xml_node back = Read(written);
+        Assert.Equal(written, Write(back));
+        Assert.Equal("version=\"2\"", back.attributes);
+        Assert.Equal("Input", back.children[0].value);
+        Assert.Same(back.children[0], back.children[0].children[1].parent);
+    }
+
+    [Fact]
+    public void ReaderSkipsTheDeclarationAndTakesSelfClosingTags()
+    {
+        xml_node root = Read("<?xml version=\"1.0\"?>\r\n<Root>\r\n\t<Pin name=\"in\" size=\"3\"/>\r\n\t<Width>640</Width>\r\n</Root>\r\n");
+        Assert.Equal("Root", root.name);
+        Assert.Equal(2, root.children.Count);
+        Assert.Equal("Pin", root.children[0].name);
+        Assert.Equal("name=\"in\" size=\"3\"", root.children[0].attributes);
+        Assert.Empty(root.children[0].children);
+        Assert.Equal("640", root.children[1].value);
+
+        Assert.Null(Read(""));
+    }
 }
