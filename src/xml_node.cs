@@ -75,7 +75,7 @@ using System.Collections.Generic;
     public unsafe bool XmlGetIntPtrValue(IntPtr* ip)
     {
         try{
-		*ip=new IntPtr(Convert.ToInt32(value));
+		*ip=new IntPtr(Convert.ToInt64(value));
         }catch(Exception wexc){
             return false;
         }
@@ -83,7 +83,7 @@ using System.Collections.Generic;
     }
     public unsafe void XmlSetIntPtrValue(IntPtr ip)
     {
-	int v=((int)ip);
+	long v=((long)ip);
 	    value=v.ToString();
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using FilterSpace;
 using Xunit;
@@ -56,6 +57,14 @@ public unsafe class XmlTreeTests
             Assert.Same(fs, fs.children[i].parent);
         }
         ImageFilterBase.CreateImageSetting(null, "Input", 1, 1, 1, 0, 0, 1, 1, null);
+
+        // A 64-bit address is stored whole and reads back as the same pointer.
+        IntPtr p = IntPtr.Zero, big = new IntPtr(0x123456789AL);
+        ImageFilterBase.CreateImageSetting(fs, "Input", 640, 480, 644, 0, 1, 3, 8, (byte*)big);
+        Assert.True(fs.children[8].XmlGetIntPtrValue(&p));
+        Assert.Equal(big, p);
+        fs.children[8].XmlSetIntPtrValue(big + 1);
+        Assert.Equal("78187493531", fs.children[8].value);
     }
 
     static string Write(xml_node node)

@@ -113,10 +113,10 @@ namespace FilterSpace{
 	        fs.children.Add(new xml_node(fs, "ChannelCount", "", i.ToString()));
 		i=PixelSize;
 	        fs.children.Add(new xml_node(fs, "PixelSize", "", i.ToString()));
-		// The pointer is stored as its int value in decimal, the form XmlGetIntPtrValue reads
+		// The pointer is stored as its 64-bit value in decimal, the form XmlGetIntPtrValue reads
 		// back.
-		i=(int)Data;
-		fs.children.Add(new xml_node(fs, "Data", "", i.ToString())); // should be stringified address
+		long l=(long)(IntPtr)Data;
+		fs.children.Add(new xml_node(fs, "Data", "", l.ToString())); // should be stringified address
 
 	        // ChannelsBitAllocation is always added, with an empty value.
 	        fs.children.Add(new xml_node(fs, "ChannelsBitAllocation", "", ""));
