@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-#pragma warning disable CS0168, CS1587, CS0169, CS0219, CS0649, CS8118
 
 	/// <summary>
 	/// One node of a simple XML tree. Disposing a node disposes its whole subtree.
@@ -63,7 +62,7 @@ using System.Collections.Generic;
     {
         try{
             *ivalue=Convert.ToInt32(value);
-        }catch(Exception wexc){
+        }catch(Exception){
             return false;
         }
         return true;
@@ -76,7 +75,7 @@ using System.Collections.Generic;
     {
         try{
 		*ip=new IntPtr(Convert.ToInt64(value));
-        }catch(Exception wexc){
+        }catch(Exception){
             return false;
         }
         return true;

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 
-#pragma warning disable CS0168, CS0219, CS1587, CS8118
-
     public class xml_parser{
     // storing into a stream:
     // should be only called on the xml root node...
