@@ -33,8 +33,7 @@ using System.Collections.Generic;
             // delete children
 		for (int i = 0; i < children.Count; ++i)
 		{
-			IDisposable id = children[i];
-			if (id!=null) id.Dispose();
+			if (children[i]!=null) children[i].Dispose();
 		}
 
 		children.Clear();
@@ -82,14 +81,12 @@ using System.Collections.Generic;
     }
     public unsafe void XmlSetIntPtrValue(IntPtr ip)
     {
-	long v=((long)ip);
-	    value=v.ToString();
+	    value=((long)ip).ToString();
     }
 
     public void XmlAddTag(string tag)
     {
-        string n="";
-	children.Add(new xml_node(this, tag, n, n));
+	children.Add(new xml_node(this, tag, "", ""));
     }
     /// <summary>
     /// Pass a null node to only test whether the child exists. The first child that matches wins.
@@ -117,7 +114,7 @@ using System.Collections.Generic;
             if (children[i].name.ToUpper()==tag.ToUpper())
 		{
 			//delete child
-			if (children[i] as IDisposable != null){
+			if (children[i] != null){
 				children[i].Dispose();
 			}
 			children.RemoveAt(i);
@@ -190,9 +187,7 @@ using System.Collections.Generic;
     /// 2*(5+3)+16 = 32. Attributes and value must not be null.
     /// </summary>
     public int DangerousGetSize(){
-        Int32 result;
-        result = attributes.Length + value.Length;
-        result = 2 * (name.Length + result) + sizeof(UInt64) + sizeof(UInt64);
+        Int32 result = 2 * (name.Length + attributes.Length + value.Length) + sizeof(UInt64) + sizeof(UInt64);
 	
 		for (int i = 0; i < children.Count; ++i)
 		{
