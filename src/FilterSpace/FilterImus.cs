@@ -99,24 +99,16 @@ namespace FilterSpace{
 	        fs.children.Clear();
 	        fs.children.Add(new xml_node(fs, "PinName", "", pin_name));
 
-		int i=Width;
-	        fs.children.Add(new xml_node(fs, "Width", "", i.ToString()));
-		i=Height;
-	        fs.children.Add(new xml_node(fs, "Height", "", i.ToString()));
-		i=Stride;
-	        fs.children.Add(new xml_node(fs, "Stride", "", i.ToString()));
-		i=Packed;
-	        fs.children.Add(new xml_node(fs, "Packed", "", i.ToString()));
-		i=Interleaved;
-	        fs.children.Add(new xml_node(fs, "Interleaved", "", i.ToString()));
-		i=ChannelCount;
-	        fs.children.Add(new xml_node(fs, "ChannelCount", "", i.ToString()));
-		i=PixelSize;
-	        fs.children.Add(new xml_node(fs, "PixelSize", "", i.ToString()));
+	        fs.children.Add(new xml_node(fs, "Width", "", Width.ToString()));
+	        fs.children.Add(new xml_node(fs, "Height", "", Height.ToString()));
+	        fs.children.Add(new xml_node(fs, "Stride", "", Stride.ToString()));
+	        fs.children.Add(new xml_node(fs, "Packed", "", Packed.ToString()));
+	        fs.children.Add(new xml_node(fs, "Interleaved", "", Interleaved.ToString()));
+	        fs.children.Add(new xml_node(fs, "ChannelCount", "", ChannelCount.ToString()));
+	        fs.children.Add(new xml_node(fs, "PixelSize", "", PixelSize.ToString()));
 		// The pointer is stored as its 64-bit value in decimal, the form XmlGetIntPtrValue reads
 		// back.
-		long l=(long)(IntPtr)Data;
-		fs.children.Add(new xml_node(fs, "Data", "", l.ToString())); // should be stringified address
+		fs.children.Add(new xml_node(fs, "Data", "", ((long)(IntPtr)Data).ToString()));
 
 	        // ChannelsBitAllocation is always added, with an empty value.
 	        fs.children.Add(new xml_node(fs, "ChannelsBitAllocation", "", ""));
@@ -131,8 +123,7 @@ namespace FilterSpace{
 	        }
 	        public static string GetFilterName()
 	        {
-                string fname = "Morfológiai vékonyítás";
-		        return fname;
+		        return "Morfológiai vékonyítás";
 	        }
 	        public static string GetFilterGroupName()
 	        {
