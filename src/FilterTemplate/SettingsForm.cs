@@ -59,10 +59,9 @@ namespace FilterTemplate
 
         private void DisposeComponents()
         {
-            IContainer icontainer = this.components;
-            if (icontainer != null)
+            if (this.components != null)
             {
-                icontainer.Dispose();
+                this.components.Dispose();
             }
         }
 
@@ -151,8 +150,7 @@ namespace FilterTemplate
                     this.LabelIterations.Text += "Skeleton létrehozása";
                     return;
                 }
-                Label labelIterations = this.LabelIterations;
-                labelIterations.Text = labelIterations.Text + "Vékonyítás (max. " + this.HScrollBarIterations.Value.ToString() + " iteráció)";
+                this.LabelIterations.Text += "Vékonyítás (max. " + this.HScrollBarIterations.Value.ToString() + " iteráció)";
             }
         }
 
