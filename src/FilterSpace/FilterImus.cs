@@ -106,9 +106,10 @@ namespace FilterSpace{
 	        fs.children.Add(new xml_node(fs, "Interleaved", "", Interleaved.ToString()));
 	        fs.children.Add(new xml_node(fs, "ChannelCount", "", ChannelCount.ToString()));
 	        fs.children.Add(new xml_node(fs, "PixelSize", "", PixelSize.ToString()));
-		// The pointer is stored as its 64-bit value in decimal, the form XmlGetIntPtrValue reads
-		// back.
-		fs.children.Add(new xml_node(fs, "Data", "", ((long)(IntPtr)Data).ToString()));
+		// XmlSetIntPtrValue stores the pointer in the form XmlGetIntPtrValue reads back.
+		xml_node data = new xml_node(fs, "Data", "", "");
+		data.XmlSetIntPtrValue((IntPtr)Data);
+		fs.children.Add(data);
 
 	        // ChannelsBitAllocation is always added, with an empty value.
 	        fs.children.Add(new xml_node(fs, "ChannelsBitAllocation", "", ""));
